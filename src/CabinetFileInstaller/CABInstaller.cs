@@ -13,6 +13,7 @@ namespace CABInstallation
 		/// <summary>
 		/// 
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
 		private class ProcessInfo
 		{
 			public int Process,Thread,ProcessID,ThreadID;
@@ -86,7 +87,7 @@ namespace CABInstallation
 			{
 				// Manage the WCELoad kludge:
 				//	first add the install information to an extensibility area registry key that's read by Microsoft Application Installer
-				Installer.RegistryKey key = Installer.Registry.LocalMachine.CreateSubKey(@"\SOFTWARE\Apps\Microsoft Application Installer\Install");
+				Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Apps\Microsoft Application Installer\Install");
 				string[] keyNames = key.GetValueNames();
 				for (int i = 0; i < keyNames.Length; i++)
 					key.DeleteValue(keyNames[i]);

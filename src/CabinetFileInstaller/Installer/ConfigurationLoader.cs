@@ -23,7 +23,7 @@ namespace Installer
 		public static void DeleteConfigurationFile()
 		{
 			string PATH_TO_EXE = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-			string fileName = PATH_TO_EXE + @"\" + @"Configuration.xml";
+			string fileName = PATH_TO_EXE + Path.DirectorySeparatorChar + @"Configuration.xml";
 
 			if(File.Exists(fileName))
 			{
@@ -40,7 +40,7 @@ namespace Installer
 			Configuration configuration = new Configuration();
 
 			string PATH_TO_EXE = Path.GetDirectoryName( Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName );
-			string fileName = PATH_TO_EXE + @"\" + @"Configuration.xml";
+			string fileName = PATH_TO_EXE + Path.DirectorySeparatorChar + @"Configuration.xml";
 
 			m_xmlTextReader = new XmlTextReader(fileName);
 			m_xmlTextReader.XmlResolver = null;

@@ -14,6 +14,7 @@ namespace Installer
 				
 		public ModelThreaded()
 		{
+			m_dummyControl.CreateControl();
 			m_model.DownloadConfigurationCompleted += new EventHandler(m_model_DownloadConfigurationCompleted);
 			m_model.DownloadConfigurationStatus += new EventHandler(m_model_DownloadConfigurationStatus);
 			m_model.DownloadLanguageCompleted += new EventHandler(m_model_DownloadLanguageCompleted);

@@ -134,7 +134,7 @@ namespace Installer
 			try
 			{
 				// From the Registry.
-				return (string)Registry.CurrentUser.OpenSubKey("\\ControlPanel\\Owner\\").GetValue("E-mail");
+				return (string)Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner\\").GetValue("E-mail");
 			}
 			catch
 			{
@@ -190,7 +190,7 @@ namespace Installer
 		#region CheckConfigurationFiles
 		public static bool CheckConfigurationFiles()
 		{
-			if ((File.Exists(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Configuration.xml")) && (File.Exists(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Language.xml")))
+			if ((File.Exists(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar + @"Configuration.xml")) && (File.Exists(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar + @"Language.xml")))
 			{
 				return true;
 			}
@@ -276,7 +276,7 @@ namespace Installer
 			{
 
 				// open the ZenviVel Installer settings
-				RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"\Software\ZenviVel\Installer\");
+				RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\");
 				// check if a install option has been inputted, this is done to make sure that the program is installed in the start menu
 				// by the first installation.
 				if (((string)rKey.GetValue("InstallOption", "")) != "")
@@ -317,7 +317,7 @@ namespace Installer
 		public static void CreateInstallOptionPresistensKey(string installOptionName)
 		{
 			// make a key in the ZenviVel Installer registry settings folder
-			RegistryKey rKey = Registry.CurrentUser.CreateSubKey(@"\Software\ZenviVel\Installer\");
+			RegistryKey rKey = Registry.CurrentUser.CreateSubKey(@"Software\ZenviVel\Installer\");
 
 			// save the input argument as a setting there
 			rKey.SetValue("InstallOption", installOptionName);
@@ -332,7 +332,7 @@ namespace Installer
 		public static string GetInstallOptionPresistensKey()
 		{
 			// open the the ZenviVel Installer folder
-			RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"\Software\ZenviVel\Installer\");
+			RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\");
 
 			// return the value stored 
 			return rKey.GetValue("InstallOption").ToString();
@@ -346,7 +346,7 @@ namespace Installer
 		public static void RemoveInstallOptionPresistensKey()
 		{
 			// open the ZenviVel Installer folder
-			RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"\Software\ZenviVel\Installer\", true);
+			RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\", true);
 
 			// remove the install option key
 			rKey.DeleteValue("InstallOption");
@@ -554,13 +554,13 @@ namespace Installer
 			FileVersionInfo fileinfo;
 			try
 			{
-				fileinfo = FileVersionInfo.GetVersionInfo(oldFileDir + "\\" + oldFileName); 
+				fileinfo = FileVersionInfo.GetVersionInfo(oldFileDir + Path.DirectorySeparatorChar + oldFileName); 
 			}
 			catch(FileNotFoundException)
 			{
 				try
 				{
-					fileinfo = FileVersionInfo.GetVersionInfo(GetWindowsDirectory() + "\\" + oldFileName);
+					fileinfo = FileVersionInfo.GetVersionInfo(GetWindowsDirectory() + Path.DirectorySeparatorChar + oldFileName);
 				}
 				catch
 				{

@@ -386,7 +386,7 @@ namespace Installer
 
 		public static void DeleteLanguageFile()
 		{
-			string Filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Language.xml";
+			string Filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar + @"Language.xml";
 			if (File.Exists(Filename))
 				File.Delete(Filename);
 		}
@@ -396,7 +396,7 @@ namespace Installer
 			XmlTextReader reader = null;
 			try
 			{
-				string Filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Language.xml";
+				string Filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar + @"Language.xml";
 				reader = new XmlTextReader(Filename);
 				reader.XmlResolver = null;
             

@@ -131,7 +131,7 @@ namespace Installer
             m_configurationDownloader.DownloadInitializing += new FileDownloader.DownloadInitializationEventHandler(configurationDownloader_DownloadInitializing);
             try
             {
-                m_configurationDownloader.DownloadFile(SystemInformation.GetConfigurationURL(), System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configuration.xml");
+                m_configurationDownloader.DownloadFile(SystemInformation.GetConfigurationURL(), System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + System.IO.Path.DirectorySeparatorChar + "Configuration.xml");
             }
             catch (FileDownloader.DownloadException)
             {
@@ -164,7 +164,7 @@ namespace Installer
             m_configurationDownloader.DownloadInitializing += new FileDownloader.DownloadInitializationEventHandler(configurationDownloader_DownloadInitializing);
             try
             {
-                m_configurationDownloader.DownloadFile(SystemInformation.GetDefaultLanguageConfigurationURL(), System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configuration.xml");
+                m_configurationDownloader.DownloadFile(SystemInformation.GetDefaultLanguageConfigurationURL(), System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + System.IO.Path.DirectorySeparatorChar + "Configuration.xml");
             }
             catch (FileDownloader.DownloadException)
             {
@@ -231,7 +231,7 @@ namespace Installer
             m_languageDownloader.DownloadInitializing += new FileDownloader.DownloadInitializationEventHandler(languageDownloader_DownloadInitializing);
             try
             {
-                m_languageDownloader.DownloadFile(m_currentConfiguration.LanguageFileUrl, System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\language.xml");
+                m_languageDownloader.DownloadFile(m_currentConfiguration.LanguageFileUrl, System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + System.IO.Path.DirectorySeparatorChar + "Language.xml");
             }
             catch (FileDownloader.DownloadException)
             {
@@ -415,7 +415,7 @@ namespace Installer
                 string dependencyPath = "";
                 if (m_currentInstallLocation.IsMainMemory)
                 {
-                    dependencyPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\" + m_currentDependency.NameOnDisk;
+                    dependencyPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + System.IO.Path.DirectorySeparatorChar + m_currentDependency.NameOnDisk;
                 }
                 else
                 {
@@ -535,7 +535,7 @@ namespace Installer
                         string cabPath = "";
                         if (m_currentInstallLocation.IsMainMemory)
                         {
-                            cabPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\" + m_currentDependency.NameOnDisk;
+                            cabPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + System.IO.Path.DirectorySeparatorChar + m_currentDependency.NameOnDisk;
                         }
                         else
                         {

@@ -15,6 +15,7 @@ namespace Installer
             CreateProcess(path, "", IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, new byte[128], pi);
 		}
 
+		[StructLayout(LayoutKind.Sequential)]
 		private class ProcessInfo
 		{
 			public int Process;

@@ -35,7 +35,7 @@ namespace Installer
                 System.Reflection.Module module;
                 module = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0];
                 appPath = System.IO.Path.GetDirectoryName(module.FullyQualifiedName);
-                string settingsFilePath = appPath + "\\" + configurationFilePath;
+                string settingsFilePath = appPath + System.IO.Path.DirectorySeparatorChar + configurationFilePath;
 
                 if (System.IO.File.Exists(settingsFilePath))
                 {

@@ -1,5 +1,4 @@
 using System;
-using Installer.ApplicationManager;
 using FileDownloader;
 
 namespace Installer

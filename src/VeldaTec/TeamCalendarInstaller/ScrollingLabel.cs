@@ -153,7 +153,7 @@ namespace Installer
         private Graphics m_g;
         private int CalculateNumberOfLines2(string originalText)
         {
-            m_g = this.CreateGraphics();
+            m_g = Graphics.FromImage(new Bitmap(1, 1));
             
             string originalString = originalText;
             string testString = "";            
@@ -210,6 +210,8 @@ namespace Installer
                     }
                 }                
             }
+            if(testString != "")
+                lines ++;
             return lines;
         }
         private int MeasureString(string text)
