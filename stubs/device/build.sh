@@ -7,7 +7,7 @@ HERE=$(cd "$(dirname "$0")" && pwd)
 mkdir -p "$1"
 OUT=$(cd "$1" && pwd)
 
-gcc -shared -fPIC -O2 -Wall -o "$OUT/libcoredll.so" "$HERE/coredll.c"
+gcc -shared -fPIC -pthread -O2 -Wall -o "$OUT/libcoredll.so" "$HERE/coredll.c"
 # The names Mono probes beside the exe for DllImport("coredll.dll") and DllImport("coredll.Dll").
 ln -sf libcoredll.so "$OUT/libcoredll.dll.so"
 ln -sf libcoredll.so "$OUT/libcoredll.Dll.so"

@@ -3,6 +3,7 @@
 #define _GNU_SOURCE
 #include <errno.h>
 #include <fcntl.h>
+#include <pthread.h>
 #include <signal.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -65,22 +66,53 @@ static int mkdirs(const char *path)
     return 0;
 }
 
-/* Starts the device program (a .NET exe) as `mono <hostpath> <cmdLine>`. */
+/* The device leaves no dead processes behind: a thread reaps each program when it ends. */
+static void *reap(void *pid)
+{
+    waitpid((pid_t)(intptr_t)pid, NULL, 0);
+    return NULL;
+}
+
+/* The device lists a process under its program's name: a program runs in a copy of this Mono
+ * runtime named as its image ($TMPDIR/coredll-runtime/<name>), made on first use. */
+static int runtime_for(const char *path, char *out, size_t size)
+{
+    const char *name = strrchr(path, '/'), *tmp = getenv("TMPDIR");
+    char part[PATH_SIZE], buf[65536];
+    int in, copy;
+    ssize_t n;
+    if (!tmp || !tmp[0]) tmp = "/tmp";
+    if (snprintf(out, size, "%s/coredll-runtime", tmp) >= (int)size || mkdirs(out) != 0) return 0;
+    if (snprintf(out, size, "%s/coredll-runtime/%s", tmp, name ? name + 1 : path) >= (int)size) return 0;
+    if (access(out, X_OK) == 0) return 1;
+    if (snprintf(part, sizeof part, "%s.%d", out, (int)getpid()) >= (int)sizeof part) return 0;
+    in = open("/proc/self/exe", O_RDONLY);
+    copy = open(part, O_WRONLY | O_CREAT | O_TRUNC, 0755);
+    while (in >= 0 && copy >= 0 && (n = read(in, buf, sizeof buf)) > 0)
+        if (write(copy, buf, n) != n) break;
+    if (in >= 0) close(in);
+    if (copy >= 0) close(copy);
+    return rename(part, out) == 0;
+}
+
+/* Starts the device program (a .NET exe) as `mono <hostpath> <cmdLine>`, the runtime named as the program. */
 int CreateProcess(const char *image, const char *cmdLine, void *pa, void *ta, int inherit,
                   int flags, void *env, void *cwd, unsigned char *bArray, ProcessInfo *pi)
 {
-    char path[PATH_SIZE];
+    char path[PATH_SIZE], runtime[PATH_SIZE];
     char *argv[4];
     struct stat st;
     int fds[2], err = 0;
     ssize_t r;
     pid_t pid;
+    pthread_t reaper;
     (void)pa; (void)ta; (void)inherit; (void)flags; (void)env; (void)cwd; (void)bArray;
 
     if (!map_path(image, path, sizeof path)) { errno = ENAMETOOLONG; return 0; }
     if (stat(path, &st) != 0 || !S_ISREG(st.st_mode)) { errno = ENOENT; return 0; }
 
-    argv[0] = "mono";
+    if (!runtime_for(path, runtime, sizeof runtime)) return 0;
+    argv[0] = runtime;
     argv[1] = path;
     argv[2] = (cmdLine && cmdLine[0]) ? (char *)cmdLine : NULL;   /* one argument, as on the device */
     argv[3] = NULL;
@@ -104,7 +136,7 @@ int CreateProcess(const char *image, const char *cmdLine, void *pa, void *ta, in
         syscall(SYS_close_range, 4, ~0U, 0);        /* only stdio and the exec pipe go along */
         fcntl(3, F_SETFD, FD_CLOEXEC);
 #endif
-        execvp("mono", argv);
+        execv(runtime, argv);
         err = errno;
         if (write(fds[1], &err, sizeof err) < 0) { /* nothing to do */ }
         _exit(127);
@@ -117,6 +149,7 @@ int CreateProcess(const char *image, const char *cmdLine, void *pa, void *ta, in
         errno = err;
         return 0;
     }
+    if (pthread_create(&reaper, NULL, reap, (void *)(intptr_t)pid) == 0) pthread_detach(reaper);
     if (pi) {
         pi->Process = pid;
         pi->Thread = pid;
