@@ -25,8 +25,7 @@ SOAP_ENV = "http://schemas.xmlsoap.org/soap/envelope/"
 TEMPURI = "http://tempuri.org/"
 LOG_ACTION = TEMPURI + "Log"
 
-CONTENT_TYPES = {".xml": "text/xml", ".cab": "application/vnd.ms-cab-compressed",
-                 ".txt": "text/plain", ".htm": "text/html", ".html": "text/html"}
+CONTENT_TYPES = {".xml": "text/xml", ".cab": "application/vnd.ms-cab-compressed"}
 
 SOAP_RESPONSE = (
     '<?xml version="1.0" encoding="utf-8"?>'
@@ -51,12 +50,9 @@ class Handler(BaseHTTPRequestHandler):
     def log_error(self, *args):
         pass
 
-    # ----- GET / HEAD: static files
+    # ----- GET: static files
     def do_GET(self):
-        self.serve_file(send_body=True)
-
-    def do_HEAD(self):
-        self.serve_file(send_body=False)
+        self.serve_file()
 
     def resolve(self, url_path):
         """Returns the file for url_path, matching each segment without regard to case,
@@ -80,7 +76,7 @@ class Handler(BaseHTTPRequestHandler):
             path = os.path.join(path, match[0])
         return path if os.path.isfile(path) else None
 
-    def serve_file(self, send_body):
+    def serve_file(self):
         path = self.resolve(urlsplit(self.path).path)
         if path is False:
             self.send_plain(403, "Forbidden")
@@ -89,34 +85,26 @@ class Handler(BaseHTTPRequestHandler):
             self.send_plain(404, "Not found")
             return
         size = os.path.getsize(path)
-        start, end = 0, size - 1
-        status = 200
-        m = re.match(r"^\s*bytes\s*=\s*(\d*)\s*-\s*(\d*)\s*$", self.headers.get("Range", ""))
-        if m and (m.group(1) or m.group(2)):
-            if m.group(1):
-                start = int(m.group(1))
-                if m.group(2):
-                    end = min(int(m.group(2)), size - 1)
-            else:   # bytes=-K: the last K bytes
-                start = max(size - int(m.group(2)), 0)
-            if start >= size or start > end:
+        start, status = 0, 200
+        m = re.match(r"^\s*bytes\s*=\s*(\d+)\s*-\s*$", self.headers.get("Range", ""))
+        if m:   # bytes=N-: the bytes from N on, as the installer's Downloader asks
+            start = int(m.group(1))
+            if start >= size:
                 self.send_response(416)
                 self.send_header("Content-Range", "bytes */%d" % size)
                 self.send_header("Content-Length", "0")
                 self.end_headers()
                 return
             status = 206
-        length = end - start + 1
+        length = size - start
         ext = os.path.splitext(path)[1].lower()
         self.send_response(status)
         self.send_header("Content-Type", CONTENT_TYPES.get(ext, "application/octet-stream"))
         self.send_header("Content-Length", str(length))
         self.send_header("Accept-Ranges", "bytes")
         if status == 206:
-            self.send_header("Content-Range", "bytes %d-%d/%d" % (start, end, size))
+            self.send_header("Content-Range", "bytes %d-%d/%d" % (start, size - 1, size))
         self.end_headers()
-        if not send_body:
-            return
         with open(path, "rb") as f:
             f.seek(start)
             while length > 0:
@@ -132,21 +120,10 @@ class Handler(BaseHTTPRequestHandler):
         self.send_header("Content-Type", content_type)
         self.send_header("Content-Length", str(len(body)))
         self.end_headers()
-        if self.command != "HEAD":
-            self.wfile.write(body)
+        self.wfile.write(body)
 
     # ----- POST: the installation report web service
     def read_body(self):
-        if "chunked" in self.headers.get("Transfer-Encoding", "").lower():
-            data = b""
-            while True:
-                size = int(self.rfile.readline().split(b";")[0].strip() or b"0", 16)
-                if size == 0:
-                    while self.rfile.readline().strip():   # trailers
-                        pass
-                    return data
-                data += self.rfile.read(size)
-                self.rfile.readline()
         return self.rfile.read(int(self.headers.get("Content-Length") or 0))
 
     def do_POST(self):
