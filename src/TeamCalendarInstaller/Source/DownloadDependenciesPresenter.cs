@@ -35,6 +35,11 @@ namespace Installer
 
         private void model_DownloadDependenciesStatus(object sender, EventArgs e)
         {
+            UpdateCurrentItem();
+        }
+
+        private void UpdateCurrentItem()
+        {
             m_view.UpdateItemStatus(m_model.CurrentDependency.DependencyId, StatusMapper.Translate(m_model.CurrentDependency.Status));
             m_view.UpdateItem(m_model.CurrentDependency.DependencyId, m_model.CurrentDependency.PercentDowloaded);
         }
@@ -47,7 +52,7 @@ namespace Installer
             }
             else
             {
-                m_view.UpdateItemStatus(m_model.CurrentDependency.DependencyId, StatusMapper.Translate(m_model.CurrentDependency.Status));
+                UpdateCurrentItem();
                 m_view.StatusText = ErrorMapper.Translate(m_model.CommandErrorCode);
                 m_view.RetryText = Language.ButtonRetry;
                 m_view.CancelText = Language.ButtonCancel;
