@@ -32,6 +32,9 @@ namespace CABInstallation
 
 		[DllImport("coredll.Dll", EntryPoint = "WaitForSingleObject", SetLastError = true)]
 		static extern int WaitForSingleObject(IntPtr handle, int Wait);
+
+		[DllImport("coredll.Dll", EntryPoint = "CloseHandle", SetLastError = true)]
+		static extern int CloseHandle(IntPtr handle);
 		
 
 		public static void WaitForWceLoadToShutDown()
@@ -92,6 +95,7 @@ namespace CABInstallation
 				for (int i = 0; i < keyNames.Length; i++)
 					key.DeleteValue(keyNames[i]);
 				key.SetValue(filename, installPath);
+				key.Close();
 
 				//	to enable the passing of no-prompt install location to Microsoft Application Installer, the following commnd-line parameter is required
 				str += "/NOASKDEST ";
@@ -118,6 +122,10 @@ namespace CABInstallation
 			{
 				WaitForSingleObject( new System.IntPtr( procInfo.Process ), WAIT_FOR_PROCESS);
 			}
+
+			// the handles that CreateProcess returned are no longer needed
+			CloseHandle( new System.IntPtr( procInfo.Process ) );
+			CloseHandle( new System.IntPtr( procInfo.Thread ) );
 		}
 	}
 }

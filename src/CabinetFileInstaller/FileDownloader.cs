@@ -174,7 +174,7 @@ namespace FileDownloader
 					{
 						if(DownloadPercentageChanged != null) // trigger event is client's subscribed
 						{
-							DownloadPercentageChanged(this, new DownloadPercentageArgs(percentageNumber*100/(contentLenght+(int)range), percentageNumber));
+							DownloadPercentageChanged(this, new DownloadPercentageArgs((int)((long)percentageNumber*100/(contentLenght+(int)range)), percentageNumber));
 						}
 
 						triggeredTime++;

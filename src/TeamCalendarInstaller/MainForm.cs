@@ -687,11 +687,13 @@ namespace Installer
 						mitCommand2.Enabled = false;
 						m_activeCommand1 = m_activeCommand2;
 						mitCommand1.Text = GetCommandText(m_activeCommand2);
+						m_activeCommand2 = CommandType.None;
 					}
 					else
 					{
 						mitCommand1.Text = "";
 						mitCommand1.Enabled = false;
+						m_activeCommand1 = CommandType.None;
 					}
 				}
 
@@ -699,6 +701,7 @@ namespace Installer
 				{
 					mitCommand2.Text = "";
 					mitCommand2.Enabled = false;
+					m_activeCommand2 = CommandType.None;
 				}
 
 				m_activeCommandCount--;

@@ -181,6 +181,12 @@ int WaitForSingleObject(intptr_t handle, int milliseconds)
     }
 }
 
+/* handle is a pid from CreateProcess: the reaper thread collects the process, so no handle is held for it. */
+int CloseHandle(intptr_t handle)
+{
+    return handle > 0;
+}
+
 /* Host folder standing for the device's special folder, created when missing. */
 int SHGetSpecialFolderPath(void *hwnd, char *path, int csidl, int create)
 {

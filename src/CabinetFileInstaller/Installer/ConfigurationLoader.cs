@@ -46,99 +46,104 @@ namespace Installer
 			m_xmlTextReader.XmlResolver = null;
 
 			// ***** Load *****
-			while(m_xmlTextReader.Read())
+			try
 			{
-				if(m_xmlTextReader.NodeType == XmlNodeType.Element)
+				while(m_xmlTextReader.Read())
 				{
-					switch(m_xmlTextReader.Name)
+					if(m_xmlTextReader.NodeType == XmlNodeType.Element)
 					{
-						case "ApplicationLaunchPath":
-							if(m_xmlTextReader.Read())
-							{
-								configuration.ApplicationLaunchPath = m_xmlTextReader.Value;
-							}
-							else
-							{
-								throw new Exception("Configuration load error");
-							}
-							break;
-						case "ApplicationRegistryKey":
-                            if(m_xmlTextReader.Read())
-							{
-								configuration.ApplicationRegistryKey = m_xmlTextReader.Value;
-							}
-							else
-							{
-								throw new Exception("Configuration load error");
-							}
-							break;
+						switch(m_xmlTextReader.Name)
+						{
+							case "ApplicationLaunchPath":
+								if(m_xmlTextReader.Read())
+								{
+									configuration.ApplicationLaunchPath = m_xmlTextReader.Value;
+								}
+								else
+								{
+									throw new Exception("Configuration load error");
+								}
+								break;
+							case "ApplicationRegistryKey":
+	                            if(m_xmlTextReader.Read())
+								{
+									configuration.ApplicationRegistryKey = m_xmlTextReader.Value;
+								}
+								else
+								{
+									throw new Exception("Configuration load error");
+								}
+								break;
         
-						case "LanguageFileURL":
-							if(m_xmlTextReader.Read())
-							{
-								configuration.LanguageFileUrl = m_xmlTextReader.Value; 
-							}
-							else
-							{
-								throw new Exception("Configuration load error");
-							}
-							break;
-						case "Dependency":
-							Dependency dependency = new Dependency();
-							dependency.DependencyId = UIDGenerator.NewId();
-							dependency.Name = ReadNoteValue("Name");
-							dependency.Version = ReadNoteValue("Version");
-							dependency.VersionDll = ReadNoteValue("VersionDll");
-							dependency.RegestryCheckKey = ReadNoteValue("RegestryCheckKey");
-							dependency.Url = ReadNoteValue("Url");
-							if(ReadNoteValue("RequiresReboot") == "True")
-							{
-								dependency.RequiresReboot = true;
-							}
-							else
-							{
-								dependency.RequiresReboot = false;
-							}
-							if(ReadNoteValue("ShowCabInstallerUI") == "True")
-							{
-								dependency.ShowCabInstallerUI = true;
-							}
-							else
-							{
-								dependency.ShowCabInstallerUI = false;
-							}
-							dependency.InstallationSize = Int32.Parse(ReadNoteValue("InstallationSize"));
-							dependency.Size = Int32.Parse(ReadNoteValue("Size"));
-							if(ReadNoteValue("LanguageSpecific") == "True")
-							{
-								dependency.LanguageSpecific = true;
-							}
-							else
-							{
-								dependency.LanguageSpecific = false;
-							}
+							case "LanguageFileURL":
+								if(m_xmlTextReader.Read())
+								{
+									configuration.LanguageFileUrl = m_xmlTextReader.Value; 
+								}
+								else
+								{
+									throw new Exception("Configuration load error");
+								}
+								break;
+							case "Dependency":
+								Dependency dependency = new Dependency();
+								dependency.DependencyId = UIDGenerator.NewId();
+								dependency.Name = ReadNoteValue("Name");
+								dependency.Version = ReadNoteValue("Version");
+								dependency.VersionDll = ReadNoteValue("VersionDll");
+								dependency.RegestryCheckKey = ReadNoteValue("RegestryCheckKey");
+								dependency.Url = ReadNoteValue("Url");
+								if(ReadNoteValue("RequiresReboot") == "True")
+								{
+									dependency.RequiresReboot = true;
+								}
+								else
+								{
+									dependency.RequiresReboot = false;
+								}
+								if(ReadNoteValue("ShowCabInstallerUI") == "True")
+								{
+									dependency.ShowCabInstallerUI = true;
+								}
+								else
+								{
+									dependency.ShowCabInstallerUI = false;
+								}
+								dependency.InstallationSize = Int32.Parse(ReadNoteValue("InstallationSize"));
+								dependency.Size = Int32.Parse(ReadNoteValue("Size"));
+								if(ReadNoteValue("LanguageSpecific") == "True")
+								{
+									dependency.LanguageSpecific = true;
+								}
+								else
+								{
+									dependency.LanguageSpecific = false;
+								}
             
-							if(dependency.Url.LastIndexOf("/") >= 0)
-							{
-								dependency.NameOnDisk = dependency.Url.Substring(dependency.Url.LastIndexOf("/"));
-							}
-							else
-							{
-								dependency.NameOnDisk = dependency.Url;
-							}
+								if(dependency.Url.LastIndexOf("/") >= 0)
+								{
+									dependency.NameOnDisk = dependency.Url.Substring(dependency.Url.LastIndexOf("/"));
+								}
+								else
+								{
+									dependency.NameOnDisk = dependency.Url;
+								}
 							
-							configuration.DependencyList.Add(dependency);
-							break;
-						case "Language":
-							string displayName = ReadNoteValue("DisplayName");
-							string languageCode = ReadNoteValue("LanguageCode");
-							configuration.LanguageOptionList.Add(new LanguageOption(UIDGenerator.NewId(), displayName, languageCode));
-							break;
+								configuration.DependencyList.Add(dependency);
+								break;
+							case "Language":
+								string displayName = ReadNoteValue("DisplayName");
+								string languageCode = ReadNoteValue("LanguageCode");
+								configuration.LanguageOptionList.Add(new LanguageOption(UIDGenerator.NewId(), displayName, languageCode));
+								break;
+						}
 					}
 				}
 			}
-
-			m_xmlTextReader.Close();
+			finally
+			{
+				m_xmlTextReader.Close();
+			}
 
 			return configuration;
 		}

@@ -203,6 +203,7 @@ namespace Installer
 			foreach (ApplicationListItem application in m_applicationDisplayItemList)
 			{
 				this.Controls.Remove((Control)application);
+				application.Dispose();
 			}			
 
 			m_applicationDisplayItemList.Clear();
@@ -213,7 +214,8 @@ namespace Installer
 				scrollBarWidth = vsbScrollBar.Width;
 			}
 			
-			for (int i = 0; i < m_visibleElements; i++)
+			// the last row, when only part of it fits, is shown too
+			for (int i = 0; i < m_visibleElements + (m_halfElement ? 1 : 0); i++)
 			{	
 				ApplicationListItem item = new ApplicationListItem();
 				item.Size = new Size(this.Width - scrollBarWidth, 40);
@@ -353,6 +355,9 @@ namespace Installer
 		public void ClearList()
 		{
 			m_applicationDataItemList.Clear();
+			// back to the top, for the items that come next
+			m_scrollOffset = 0;
+			vsbScrollBar.Value = 0;
 			UpdateList();
 		}
 		#endregion

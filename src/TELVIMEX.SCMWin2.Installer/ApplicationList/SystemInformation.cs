@@ -131,13 +131,22 @@ namespace Installer
 		/// </summary>
 		public static string GetOwnerInformationEmail()
 		{
+			RegistryKey rKey = null;
 			try
 			{
 				// From the Registry.
-				return (string)Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner\\").GetValue("E-mail");
+				rKey = Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner\\");
+				return (string)rKey.GetValue("E-mail");
 			}
 			catch
 			{
+			}
+			finally
+			{
+				if (rKey != null)
+				{
+					rKey.Close();
+				}
 			}
 			// Return the default.
 			return "";
@@ -163,6 +172,11 @@ namespace Installer
 			outbuff[1] = 1;
 
 			bool outcome = SystemInformation.KernelIoControl(IOCTL_HAL_GET_DEVICEID, IntPtr.Zero, 0, outbuff, nBufSize, ref nBytesReturned);  
+			if (!outcome)
+			{
+				// No device id to read: the default.
+				return "";
+			}
     
 			// Read the offsets and size of the device id.
 			int dwPreset     = BitConverter.ToInt32(outbuff, 4);
@@ -272,11 +286,12 @@ namespace Installer
 
 		public static bool CheckStartMenuRecord()
 		{
+			RegistryKey rKey = null;
 			try
 			{
 
 				// open the ZenviVel Installer settings
-				RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\");
+				rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\");
 				// check if a install option has been inputted, this is done to make sure that the program is installed in the start menu
 				// by the first installation.
 				if (((string)rKey.GetValue("InstallOption", "")) != "")
@@ -291,6 +306,13 @@ namespace Installer
 			catch
 			{
 				return false;
+			}
+			finally
+			{
+				if (rKey != null)
+				{
+					rKey.Close();
+				}
 			}
 		}
 
@@ -321,6 +343,7 @@ namespace Installer
 
 			// save the input argument as a setting there
 			rKey.SetValue("InstallOption", installOptionName);
+			rKey.Close();
 		}
 		#endregion
 
@@ -335,7 +358,9 @@ namespace Installer
 			RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"Software\ZenviVel\Installer\");
 
 			// return the value stored 
-			return rKey.GetValue("InstallOption").ToString();
+			string installOption = rKey.GetValue("InstallOption").ToString();
+			rKey.Close();
+			return installOption;
 		}
 		#endregion
 
@@ -350,6 +375,7 @@ namespace Installer
 
 			// remove the install option key
 			rKey.DeleteValue("InstallOption");
+			rKey.Close();
 		}
 		#endregion
 
@@ -391,9 +417,10 @@ namespace Installer
 		/// it will return false.</returns>
 		public static bool VarifyApplicationOnDevice(string dllRegestryCheckString, string configVersion, string dllName)
 		{
+			RegistryKey rKey = null;
 			try{
 				// read in the application registry settings
-				RegistryKey rKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\APPS\" + @dllRegestryCheckString);
+				rKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\APPS\" + @dllRegestryCheckString);
 						
 				// find if the application allredy has been installed
 				if ((int)rKey.GetValue("instl",0) == 1)
@@ -413,6 +440,13 @@ namespace Installer
 			catch (Exception)
 			{
 				return false;
+			}
+			finally
+			{
+				if (rKey != null)
+				{
+					rKey.Close();
+				}
 			}
 		
 		}

@@ -117,7 +117,7 @@ namespace Installer
             m_languageDependency = new Dependency();
             m_languageDependency.DependencyId = UIDGenerator.NewId();
             m_languageDependency.Name = "Installer language";
-            m_configurationDependency.Status = DependencyStatus.None;
+            m_languageDependency.Status = DependencyStatus.None;
 
         }
 
@@ -263,7 +263,7 @@ namespace Installer
 
         void languageDownloader_DownloadPercentageChanged(object sender, FileDownloader.DownloadPercentageArgs e)
         {
-            DownloadConfigurationStatus(this, new EventArgs());
+            DownloadLanguageStatus(this, new EventArgs());
         }
 
         void languageDownloader_DownloadCompleted(object sender, FileDownloader.DownloadCompletedArgs e)
@@ -604,9 +604,10 @@ namespace Installer
             try
             {
                 //We should launch the programm here
+                RegistryKey rk = null;
                 try
                 {
-                    RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\APPS\\" + m_currentConfiguration.ApplicationRegistryKey);
+                    rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\APPS\\" + m_currentConfiguration.ApplicationRegistryKey);
                     int instl = (int)rk.GetValue("instl", 0);
                     if (instl == 1)
                     {
@@ -616,6 +617,13 @@ namespace Installer
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    if (rk != null)
+                    {
+                        rk.Close();
+                    }
                 }
             }
             finally

@@ -5,12 +5,12 @@ namespace Installer
 	public class GlobalSettings
     {
         #region XML configuration
-        private static string m_baseUrl = "http://download.vendor.example/installer/downloads/";
+        private static string m_baseUrl = "https://download.vendor.example/installer/downloads/";
 
         private static string m_defaultLanguage = "en-us";
         private const string configurationFilePath = "GlobalSettings.xml";
 
-        private static string m_installationReportWebseviceUrl = "http://download.vendor.example/installationreportservice/service.asmx";
+        private static string m_installationReportWebseviceUrl = "https://download.vendor.example/installationreportservice/service.asmx";
 
         public static string BaseUrl
         {

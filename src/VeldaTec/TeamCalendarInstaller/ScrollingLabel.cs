@@ -87,13 +87,15 @@ namespace Installer
             }
             if(e.KeyCode == Keys.Down)
             {                
-                if(m_scrollBar.Value < m_scrollBar.Maximum )
+                // the last value that shows the bottom of the text: the range less one page
+                int bottom = m_scrollBar.Maximum - m_scrollBar.LargeChange + 1;
+                if(m_scrollBar.Value < bottom )
                 {                    
-                    if(m_scrollBar.Maximum - m_scrollBar.Value > m_scrollBar.LargeChange)
+                    if(bottom - m_scrollBar.Value > m_scrollBar.LargeChange)
                         m_scrollBar.Value +=  m_scrollBar.LargeChange;
                     else
                     {
-                        m_scrollBar.Value = m_scrollBar.Maximum;
+                        m_scrollBar.Value = bottom;
                         if(previousValue == m_scrollBar.Value)
                         {
                             TransferControlDown(this,new EventArgs());
@@ -102,7 +104,7 @@ namespace Installer
                     }
                 }
                 else 
-                    if(m_scrollBar.Value == m_scrollBar.Maximum)
+                    if(m_scrollBar.Value == bottom)
                     {
                         TransferControlDown(this,new EventArgs());
                     }
@@ -138,7 +140,7 @@ namespace Installer
             m_label.Size = new System.Drawing.Size(this.Width-10, newHeight);
             if(newHeight-this.Height > 0)
             {
-                m_scrollBar.Maximum = m_label.Height-this.Height;
+                m_scrollBar.Maximum = m_label.Height-1;
                 m_scrollBar.Enabled = true;    
             }            
             else
@@ -153,7 +155,8 @@ namespace Installer
         private Graphics m_g;
         private int CalculateNumberOfLines2(string originalText)
         {
-            m_g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bitmap = new Bitmap(1, 1);
+            m_g = Graphics.FromImage(bitmap);
             
             string originalString = originalText;
             string testString = "";            
@@ -184,7 +187,7 @@ namespace Installer
                 }
                 else if(nextIndexOfReturn == 0)
                 {
-                    newText = originalString.Substring(0, Math.Min(3, originalString.Length));
+                    newText = originalString.Substring(0, Math.Min(2, originalString.Length));
                     ending = true;
                 }
                 else
@@ -199,7 +202,7 @@ namespace Installer
                 else
                 {
                     testString += newText;
-                    if(MeasureString(testString) > m_label.Width)
+                    if(MeasureString(testString) > m_label.Width && testString != newText)
                     {
                         lines ++;
                         testString = "";                                            
@@ -212,6 +215,8 @@ namespace Installer
             }
             if(testString != "")
                 lines ++;
+            m_g.Dispose();
+            bitmap.Dispose();
             return lines;
         }
         private int MeasureString(string text)
