@@ -21,7 +21,8 @@ namespace Installer.Tests
             File.Copy("/bin/sleep", wceload, true);
             Process running = Process.Start(wceload, "1");
 
-            Assert.True(CABInstallation.CABInstaller.IsWceLoadRunning);
+            // Process.Start may return before the program is in place of the forked runtime
+            Harness.Pump(delegate { return CABInstallation.CABInstaller.IsWceLoadRunning; }, "wceload.exe to be listed");
             CABInstallation.CABInstaller.WaitForWceLoadToShutDown();
             Assert.True(running.HasExited);
             Assert.False(CABInstallation.CABInstaller.IsWceLoadRunning);
