@@ -19,10 +19,11 @@ namespace Installer.Tests
         {
             string wceload = Path.Combine(Harness.Work, "wceload.exe");
             File.Copy("/bin/sleep", wceload, true);
-            Process running = Process.Start(wceload, "1");
+            // long enough to be listed: the process list reads every process's modules, which takes a
+            // second here while the build's own processes are still about
+            Process running = Process.Start(wceload, "5");
 
-            // Process.Start may return before the program is in place of the forked runtime
-            Harness.Pump(delegate { return CABInstallation.CABInstaller.IsWceLoadRunning; }, "wceload.exe to be listed");
+            Assert.True(CABInstallation.CABInstaller.IsWceLoadRunning);
             CABInstallation.CABInstaller.WaitForWceLoadToShutDown();
             Assert.True(running.HasExited);
             Assert.False(CABInstallation.CABInstaller.IsWceLoadRunning);
