@@ -355,8 +355,7 @@ namespace Installer
 		public void ClearList()
 		{
 			m_applicationDataItemList.Clear();
-			// back to the top, for the items that come next
-			m_scrollOffset = 0;
+			// back to the top, for the items that come next (the scroll bar's handler sets the offset)
 			vsbScrollBar.Value = 0;
 			UpdateList();
 		}
