@@ -8,15 +8,8 @@ using Xunit;
 namespace Installer.Tests
 {
     /// <summary>What every job shows: the form's two commands, the list of items, the scrolling EULA.</summary>
-    public class ViewTests : IDisposable
+    public class ViewTests
     {
-        Form m_host = new Form();
-
-        public void Dispose()
-        {
-            m_host.Dispose();
-        }
-
         [Fact]
         public void A_command_disabled_again_leaves_the_other_commands_in_their_places()
         {
@@ -44,10 +37,11 @@ namespace Installer.Tests
         [Fact]
         public void A_list_cleared_while_scrolled_down_shows_the_items_added_next()
         {
+            Form host = new Form();
             ApplicationList list = new ApplicationList();
             list.Size = new Size(200, 84);
-            m_host.Controls.Add(list);
-            m_host.Show();
+            host.Controls.Add(list);
+            host.Show();
             for (int id = 1; id <= 4; id++)
             {
                 list.AddItem(id, "Dependency " + id);
@@ -66,6 +60,7 @@ namespace Installer.Tests
                 }
             }
             Assert.Equal(1, visibleRows);
+            host.Dispose();
         }
 
         [Fact]
