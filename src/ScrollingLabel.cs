@@ -36,7 +36,7 @@ namespace Installer
         {
             InitializeComponent();
             
-            this.Resize += new EventHandler(ScrollingLabel2_Resize);
+            this.Resize += new EventHandler(ScrollingLabel_Resize);
             //
             // m_label
             //
@@ -113,7 +113,7 @@ namespace Installer
         #endregion        
         
         #region Methods
-        private void ScrollingLabel2_Resize(object sender, EventArgs e)
+        private void ScrollingLabel_Resize(object sender, EventArgs e)
         {
             m_scrollBar.LargeChange = this.Height;
             //
@@ -135,7 +135,7 @@ namespace Installer
         {
             m_originalSize = this.Size.Width;                        
             m_label.Size = new System.Drawing.Size(this.Width-10, 10);
-            int lines = CalculateNumberOfLines2(m_label.Text);
+            int lines = CalculateNumberOfLines(m_label.Text);
             int newHeight = lines*18;
             m_label.Size = new System.Drawing.Size(this.Width-10, newHeight);
             if(newHeight-this.Height > 0)
@@ -153,7 +153,7 @@ namespace Installer
             m_label.Top = -1*m_scrollBar.Value;
         }
         private Graphics m_g;
-        private int CalculateNumberOfLines2(string originalText)
+        private int CalculateNumberOfLines(string originalText)
         {
             Bitmap bitmap = new Bitmap(1, 1);
             m_g = Graphics.FromImage(bitmap);
