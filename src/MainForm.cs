@@ -792,13 +792,13 @@ namespace Installer
 			// 
 			this.mitCommand1.Enabled = false;
 			this.mitCommand1.Text = "";
-			this.mitCommand1.Click += new System.EventHandler(this.mitCommand2_Click);
+			this.mitCommand1.Click += new System.EventHandler(this.mitCommand1_Click);
 			// 
 			// mitCommand2
 			// 
 			this.mitCommand2.Enabled = false;
 			this.mitCommand2.Text = "";
-			this.mitCommand2.Click += new System.EventHandler(this.mitCommand1_Click);
+			this.mitCommand2.Click += new System.EventHandler(this.mitCommand2_Click);
 			// 
 			// cmbInstallOptions
 			// 
@@ -1017,12 +1017,12 @@ namespace Installer
 				this.SelectedInstallLocationChanged(this, new System.EventArgs());
 		}
 
-		private void mitCommand2_Click(object sender, System.EventArgs e)
+		private void mitCommand1_Click(object sender, System.EventArgs e)
 		{
 			this.ExecuteCommand(m_activeCommand1);
 		}
 
-		private void mitCommand1_Click(object sender, System.EventArgs e)
+		private void mitCommand2_Click(object sender, System.EventArgs e)
 		{
 			this.ExecuteCommand(m_activeCommand2);
 		}
