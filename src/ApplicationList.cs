@@ -148,7 +148,7 @@ namespace Installer
 				}
 				else
 				{
-					((ApplicationListItem)m_applicationDisplayItemList[i]).Visible = false;
+					m_applicationDisplayItemList[i].Visible = false;
 				}
 			}
 		}
@@ -202,7 +202,7 @@ namespace Installer
 			// clear out the previously loaded applications controls
 			foreach (ApplicationListItem application in m_applicationDisplayItemList)
 			{
-				this.Controls.Remove((Control)application);
+				this.Controls.Remove(application);
 				application.Dispose();
 			}			
 
@@ -227,7 +227,7 @@ namespace Installer
 				m_applicationDisplayItemList.Add(item);
 
 				// and to the application
-				this.Controls.Add((Control) item);
+				this.Controls.Add(item);
 				item.BringToFront();
 			}
 		}

@@ -337,7 +337,6 @@ namespace Installer
         {
             bool allDependenciesInstalled = true;
 
-            int activeItem = 0;
             foreach (Dependency d in m_currentConfiguration.DependencyList)
             {
                 //Update current Dependency
@@ -371,7 +370,6 @@ namespace Installer
                 }
 
                 CheckDependenciesStatus(this, new EventArgs());
-                activeItem++;
             }
 
             if (allDependenciesInstalled)
@@ -644,7 +642,7 @@ namespace Installer
                 {
                     Installer.InstallationReportService.Service webService = new Installer.InstallationReportService.Service();
                     webService.Url = GlobalSettings.InstallationReportWebserviceUrl;
-                    webService.Log(SystemInformation.GetDeviceID() + "\t" + email + "\t" + userAcceptsContact.ToString() + "\t" + m_installationReport.ActiveInstallationStep.ToString() + "\t" + m_installationReport.Message);
+                    webService.Log(SystemInformation.GetDeviceID() + "\t" + email + "\t" + userAcceptsContact.ToString() + "\t" + m_installationReport.ActiveInstallationStep + "\t" + m_installationReport.Message);
                 }
                 catch
                 { 

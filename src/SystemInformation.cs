@@ -488,9 +488,7 @@ namespace Installer
 		/// <returns></returns>
 		private static string GetBaseUrl()
 		{
-			string fileUrl = "";
-
-			fileUrl = GlobalSettings.BaseUrl;
+			string fileUrl = GlobalSettings.BaseUrl;
 
 			// check if we have a Windows mobile 6 device
 			if (m_systemProperties.OperatingSystem == SystemProperties.OperatingSystemType.WM6)

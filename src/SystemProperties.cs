@@ -88,7 +88,7 @@ namespace Installer
 		{
 			// Get the platform using an API call.
 			StringBuilder lszValue = new StringBuilder((int)PlatformBufferSize);
-			SystemParametersInfo(SPI_GETPLATFORMTYPE,PlatformBufferSize,lszValue as StringBuilder,(uint)0); 
+			SystemParametersInfo(SPI_GETPLATFORMTYPE,PlatformBufferSize,lszValue,0); 
                 
 			// Performa a switch for the platform type.
 			switch(lszValue.ToString())
